@@ -1,0 +1,6 @@
+namespace BridgeInterface
+{
+    public class AppCallbackItemStub
+    {
+    }
+}

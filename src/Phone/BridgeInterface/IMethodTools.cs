@@ -1,0 +1,7 @@
+namespace BridgeInterface
+{
+    public interface IMethodTools
+    {
+        void InitializeFunctionTable(int table);
+    }
+}
