@@ -19,12 +19,12 @@ if [ ! -x $mono ] || ! command -v ilasm >/dev/null; then
   for deb in .mono32/debs/*.deb; do dpkg -x "$deb" .mono32; done
 fi
 sed "s|\$mono_libdir/libmono-native.so|$PWD/.mono32/usr/lib/libmono-native.so|" /etc/mono/config > .mono32/config
-export MONO_CONFIG=$PWD/.mono32/config
-run=("$mono")
-if ! "$mono" --version >/dev/null 2>&1; then
+config="MONO_CONFIG=$PWD/.mono32/config"  # for the 32-bit Mono alone: the native one runs ilasm
+run=(env "$config" "$mono")
+if ! "${run[@]}" --version >/dev/null 2>&1; then
   # an Arm CPU that can't run 32-bit code
   command -v qemu-arm-static >/dev/null || apt-get install -y -q qemu-user-static
-  run=(qemu-arm-static "$mono")
+  run=(env "$config" qemu-arm-static "$mono")
 fi
 case "${1:-}" in
   test)
