@@ -1,6 +1,8 @@
 // Example host: plays the native player, which calls into the bridge, in a 32-bit process.
 using System;
+using System.Collections.Generic;
 using System.Runtime.InteropServices;
+using UnityEngine;
 using WinRTBridge;
 
 namespace Host
@@ -58,6 +60,44 @@ namespace Host
             {
                 Marshal.FreeHGlobal(names[i]);
             }
+
+            // 5, 6. Serialized state: written into the player's stream, then read back from it.
+            var bridge = new Bridge();
+            var player = new NativePlayer();
+            player.Objects[7] = new UnityEngine.Object { m_InstanceID = 7 };
+            var writer = player.CreateWriter(bridge);
+            var matrix = new Matrix4x4 { m00 = 1, m01 = 2 };
+            writer.WriteByte(200);
+            writer.WriteInt32(-5);
+            writer.WriteSingle(0.25f);
+            writer.WriteDouble(1e100);
+            writer.WriteBoolean(true);
+            writer.WriteString("bridge");
+            writer.WriteArrayOfByte(new byte[] { 1, 2, 3 });
+            writer.WriteListOfByte(new List<byte> { 4, 5 });
+            writer.WriteColor32(new Color32 { r = 255, a = 128 });
+            writer.WriteMatrix4x4(ref matrix);
+            writer.WriteUnityEngineObject(player.Objects[7]);
+            writer.WriteGradient(new Gradient());
+            Console.WriteLine("Written: " + player.Bytes.Count + " bytes; WriteGradient's callback got " + player.StructPointers["Gradient"]);
+            var reader = player.CreateReader(bridge);
+            Console.WriteLine("Read: byte " + reader.ReadByte() + ", int " + reader.ReadInt32() + ", float " + reader.ReadSingle() + ", double " + reader.ReadDouble() + ", bool " + reader.ReadBoolean() + ", string " + reader.ReadString());
+            Console.WriteLine("Read: bytes " + string.Join(" ", reader.ReadArrayOfByte()) + ", list " + string.Join(" ", reader.ReadListOfByte()));
+            var color = reader.ReadColor32();
+            var readMatrix = reader.ReadMatrix4x4();
+            Console.WriteLine("Read: Color32 r " + color.r + " a " + color.a + ", Matrix4x4 m00 " + readMatrix.m00 + " m01 " + readMatrix.m01 + " m10 " + readMatrix.m10);
+            Console.WriteLine("Read: object with instance ID " + ((UnityEngine.Object)reader.ReadUnityEngineObject()).m_InstanceID);
+            var style = (GUIStyle)reader.ReadGUIStyle();
+            Console.WriteLine("ReadGUIStyle: the callback got the new style's m_Ptr " + player.StructPointers["GUIStyle"] + " (" + (style.m_Ptr.ToInt32() == player.StructPointers["GUIStyle"]) + ")");
+
+            // 7. Remapping a reference by its instance ID.
+            var remapped = player.CreateRemapper(bridge).GetNewInstanceToReplaceOldInstance(new UnityEngine.Object { m_InstanceID = 7 });
+            Console.WriteLine("Remapped instance 7 to the player's object: " + (remapped == player.Objects[7]));
+
+            // 8. The native pointer of an engine wrapper.
+            var generator = new TextGenerator();
+            bridge.SetIntPtr(GCHandledObjects.ObjectToGCHandle(generator), 0x1234);
+            Console.WriteLine("TextGenerator m_Ptr set to " + generator.m_Ptr + ", got " + bridge.GetIntPtr(GCHandledObjects.ObjectToGCHandle(generator)));
         }
     }
 }
