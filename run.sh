@@ -11,6 +11,7 @@ esac
 mono=.mono32/usr/bin/mono-sgen
 if [ ! -x $mono ] || ! command -v ilasm >/dev/null; then
   # Debian's 32-bit Mono can't be installed beside the native one: unpack its runtime into .mono32.
+  export DEBIAN_FRONTEND=noninteractive
   dpkg --add-architecture $arch
   apt-get update -q
   apt-get install -y -q mono-devel libc6:$arch libgssapi-krb5-2:$arch zlib1g:$arch
