@@ -42,6 +42,7 @@ namespace Host
             ScriptingMethod add = Add;
             var sum = ((delegate* unmanaged[Cdecl]<Int64, Int64, IntPtr, Int64>)table[6])(instance, 2, Marshal.GetFunctionPointerForDelegate(add));
             Console.WriteLine("InvokeMethodInt32 (Value + 2): " + sum);
+            GC.KeepAlive(add);
 
             // 2, 3. Pinned arrays.
             var arrays = new ObjectInstantiation();
