@@ -19,18 +19,26 @@ namespace Host
         public ISerializedStateWriter CreateWriter(Bridge bridge)
         {
             var handle = bridge.CreateSerializationWriter(this.PadToFour, this.Write, this.WritePPtr, p => this.StructPointers["GUIStyle"] = p, p => this.StructPointers["RectOffset"] = p, p => this.StructPointers["AnimationCurve"] = p, p => this.StructPointers["Gradient"] = p);
-            return (ISerializedStateWriter)GCHandledObjects.GCHandleToObject(handle);
+            return (ISerializedStateWriter)TakeHandledObject(handle);
         }
 
         public ISerializedStateReader CreateReader(Bridge bridge)
         {
             var handle = bridge.CreateSerializationReader(this.SkipToFour, this.Read, this.ReadPPtr, p => this.StructPointers["GUIStyle"] = p, p => this.StructPointers["RectOffset"] = p, p => this.StructPointers["AnimationCurve"] = p, p => this.StructPointers["Gradient"] = p);
-            return (ISerializedStateReader)GCHandledObjects.GCHandleToObject(handle);
+            return (ISerializedStateReader)TakeHandledObject(handle);
         }
 
         public IPPtrRemapper CreateRemapper(Bridge bridge)
         {
-            return (IPPtrRemapper)GCHandledObjects.GCHandleToObject(bridge.CreateSerializationRemapper(id => GCHandledObjects.ObjectToGCHandle(this.Objects[id])));
+            return (IPPtrRemapper)TakeHandledObject(bridge.CreateSerializationRemapper(id => GCHandledObjects.ObjectToGCHandle(this.Objects[id])));
+        }
+
+        // The player holds the object that the bridge hands out, then frees the handle, which would root it forever.
+        private static object TakeHandledObject(Int64 handle)
+        {
+            var value = GCHandledObjects.GCHandleToObject(handle);
+            GCHandle.FromIntPtr(new IntPtr(handle)).Free();
+            return value;
         }
 
         private void PadToFour()
