@@ -33,7 +33,7 @@ namespace WinRTBridge
         {
             Type methodUtilityType = AssemblyProvider.UnityEngineAssembly.GetType("UnityEngine.Internal.$MethodUtility", true);
 
-            Type[] oneInt64TwoIntPtr = new Type[] { typeof(Int64), typeof(Int64), typeof(IntPtr) }; 
+            Type[] twoInt64OneIntPtr = new Type[] { typeof(Int64), typeof(Int64), typeof(IntPtr) }; 
        
             var getUnityTypeMethod = methodUtilityType.GetMethod("GetUnityType", BindingFlags.DeclaredOnly | BindingFlags.Static | BindingFlags.Public, ((Binder)null), new Type[] { typeof(int), typeof(IntPtr) }, (ParameterModifier[])null);
             var getSystemTypeHandleMethod = methodUtilityType.GetMethod("GetSystemTypeHandle", BindingFlags.DeclaredOnly | BindingFlags.Static | BindingFlags.Public, ((Binder)null), new Type[] { typeof(IntPtr) }, (ParameterModifier[])null);
@@ -41,12 +41,12 @@ namespace WinRTBridge
             var invokeDefaultConstructorMethod = methodUtilityType.GetMethod("InvokeDefaultConstructor", BindingFlags.DeclaredOnly | BindingFlags.Static | BindingFlags.Public, ((Binder)null), new Type[] { typeof(Int64) }, (ParameterModifier[])null);
             var invokeMethodMethod = methodUtilityType.GetMethod("InvokeMethod", BindingFlags.DeclaredOnly | BindingFlags.Static | BindingFlags.Public, ((Binder)null), new Type[] { typeof(Int64), typeof(Int64*), typeof(IntPtr) }, (ParameterModifier[])null);
 
-            var invokeMethodBoolean = methodUtilityType.GetMethod("InvokeMethodBoolean", BindingFlags.DeclaredOnly | BindingFlags.Static | BindingFlags.Public, ((Binder)null),  oneInt64TwoIntPtr, (ParameterModifier[])null);
-            var invokeMethodInt32 = methodUtilityType.GetMethod("InvokeMethodInt32", BindingFlags.DeclaredOnly | BindingFlags.Static | BindingFlags.Public, ((Binder)null), oneInt64TwoIntPtr, (ParameterModifier[])null);
-            var invokeMethodSingle = methodUtilityType.GetMethod("InvokeMethodSingle", BindingFlags.DeclaredOnly | BindingFlags.Static | BindingFlags.Public, ((Binder)null), oneInt64TwoIntPtr, (ParameterModifier[])null);
-            var invokeMethodDouble = methodUtilityType.GetMethod("InvokeMethodDouble", BindingFlags.DeclaredOnly | BindingFlags.Static | BindingFlags.Public, ((Binder)null), oneInt64TwoIntPtr, (ParameterModifier[])null);
-            var invokeMethodString = methodUtilityType.GetMethod("InvokeMethodString", BindingFlags.DeclaredOnly | BindingFlags.Static | BindingFlags.Public, ((Binder)null), oneInt64TwoIntPtr, (ParameterModifier[])null);
-            var invokeMethodClass  = methodUtilityType.GetMethod("InvokeMethodClass", BindingFlags.DeclaredOnly | BindingFlags.Static | BindingFlags.Public, ((Binder)null), oneInt64TwoIntPtr, (ParameterModifier[])null);
+            var invokeMethodBoolean = methodUtilityType.GetMethod("InvokeMethodBoolean", BindingFlags.DeclaredOnly | BindingFlags.Static | BindingFlags.Public, ((Binder)null),  twoInt64OneIntPtr, (ParameterModifier[])null);
+            var invokeMethodInt32 = methodUtilityType.GetMethod("InvokeMethodInt32", BindingFlags.DeclaredOnly | BindingFlags.Static | BindingFlags.Public, ((Binder)null), twoInt64OneIntPtr, (ParameterModifier[])null);
+            var invokeMethodSingle = methodUtilityType.GetMethod("InvokeMethodSingle", BindingFlags.DeclaredOnly | BindingFlags.Static | BindingFlags.Public, ((Binder)null), twoInt64OneIntPtr, (ParameterModifier[])null);
+            var invokeMethodDouble = methodUtilityType.GetMethod("InvokeMethodDouble", BindingFlags.DeclaredOnly | BindingFlags.Static | BindingFlags.Public, ((Binder)null), twoInt64OneIntPtr, (ParameterModifier[])null);
+            var invokeMethodString = methodUtilityType.GetMethod("InvokeMethodString", BindingFlags.DeclaredOnly | BindingFlags.Static | BindingFlags.Public, ((Binder)null), twoInt64OneIntPtr, (ParameterModifier[])null);
+            var invokeMethodClass  = methodUtilityType.GetMethod("InvokeMethodClass", BindingFlags.DeclaredOnly | BindingFlags.Static | BindingFlags.Public, ((Binder)null), twoInt64OneIntPtr, (ParameterModifier[])null);
 
             var getFieldBooleanMethod = methodUtilityType.GetMethod("GetFieldBoolean", BindingFlags.DeclaredOnly | BindingFlags.Static | BindingFlags.Public, ((Binder)null), new Type[] { typeof(Int64), typeof(IntPtr) }, (ParameterModifier[])null);
             var setFieldBooleanMethod = methodUtilityType.GetMethod("SetFieldBoolean", BindingFlags.DeclaredOnly | BindingFlags.Static | BindingFlags.Public, ((Binder)null), new Type[] { typeof(Int64), typeof(bool), typeof(IntPtr) }, (ParameterModifier[])null);
