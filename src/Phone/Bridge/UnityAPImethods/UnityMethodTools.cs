@@ -35,27 +35,27 @@ namespace WinRTBridge
 
             Type[] twoInt64OneIntPtr = new Type[] { typeof(Int64), typeof(Int64), typeof(IntPtr) }; 
        
-            var getUnityTypeMethod = methodUtilityType.GetMethod("GetUnityType", BindingFlags.DeclaredOnly | BindingFlags.Static | BindingFlags.Public, ((Binder)null), new Type[] { typeof(int), typeof(IntPtr) }, (ParameterModifier[])null);
-            var getSystemTypeHandleMethod = methodUtilityType.GetMethod("GetSystemTypeHandle", BindingFlags.DeclaredOnly | BindingFlags.Static | BindingFlags.Public, ((Binder)null), new Type[] { typeof(IntPtr) }, (ParameterModifier[])null);
-            var createInstanceMethod = methodUtilityType.GetMethod("CreateInstance", BindingFlags.DeclaredOnly | BindingFlags.Static | BindingFlags.Public, ((Binder)null), new Type[]{typeof(IntPtr)}, (ParameterModifier[])null);
-            var invokeDefaultConstructorMethod = methodUtilityType.GetMethod("InvokeDefaultConstructor", BindingFlags.DeclaredOnly | BindingFlags.Static | BindingFlags.Public, ((Binder)null), new Type[] { typeof(Int64) }, (ParameterModifier[])null);
-            var invokeMethodMethod = methodUtilityType.GetMethod("InvokeMethod", BindingFlags.DeclaredOnly | BindingFlags.Static | BindingFlags.Public, ((Binder)null), new Type[] { typeof(Int64), typeof(Int64*), typeof(IntPtr) }, (ParameterModifier[])null);
+            var getUnityTypeMethod = methodUtilityType.GetMethod("GetUnityType", BindingFlags.DeclaredOnly | BindingFlags.Static | BindingFlags.Public, null, new Type[] { typeof(int), typeof(IntPtr) }, null);
+            var getSystemTypeHandleMethod = methodUtilityType.GetMethod("GetSystemTypeHandle", BindingFlags.DeclaredOnly | BindingFlags.Static | BindingFlags.Public, null, new Type[] { typeof(IntPtr) }, null);
+            var createInstanceMethod = methodUtilityType.GetMethod("CreateInstance", BindingFlags.DeclaredOnly | BindingFlags.Static | BindingFlags.Public, null, new Type[]{typeof(IntPtr)}, null);
+            var invokeDefaultConstructorMethod = methodUtilityType.GetMethod("InvokeDefaultConstructor", BindingFlags.DeclaredOnly | BindingFlags.Static | BindingFlags.Public, null, new Type[] { typeof(Int64) }, null);
+            var invokeMethodMethod = methodUtilityType.GetMethod("InvokeMethod", BindingFlags.DeclaredOnly | BindingFlags.Static | BindingFlags.Public, null, new Type[] { typeof(Int64), typeof(Int64*), typeof(IntPtr) }, null);
 
-            var invokeMethodBoolean = methodUtilityType.GetMethod("InvokeMethodBoolean", BindingFlags.DeclaredOnly | BindingFlags.Static | BindingFlags.Public, ((Binder)null),  twoInt64OneIntPtr, (ParameterModifier[])null);
-            var invokeMethodInt32 = methodUtilityType.GetMethod("InvokeMethodInt32", BindingFlags.DeclaredOnly | BindingFlags.Static | BindingFlags.Public, ((Binder)null), twoInt64OneIntPtr, (ParameterModifier[])null);
-            var invokeMethodSingle = methodUtilityType.GetMethod("InvokeMethodSingle", BindingFlags.DeclaredOnly | BindingFlags.Static | BindingFlags.Public, ((Binder)null), twoInt64OneIntPtr, (ParameterModifier[])null);
-            var invokeMethodDouble = methodUtilityType.GetMethod("InvokeMethodDouble", BindingFlags.DeclaredOnly | BindingFlags.Static | BindingFlags.Public, ((Binder)null), twoInt64OneIntPtr, (ParameterModifier[])null);
-            var invokeMethodString = methodUtilityType.GetMethod("InvokeMethodString", BindingFlags.DeclaredOnly | BindingFlags.Static | BindingFlags.Public, ((Binder)null), twoInt64OneIntPtr, (ParameterModifier[])null);
-            var invokeMethodClass  = methodUtilityType.GetMethod("InvokeMethodClass", BindingFlags.DeclaredOnly | BindingFlags.Static | BindingFlags.Public, ((Binder)null), twoInt64OneIntPtr, (ParameterModifier[])null);
+            var invokeMethodBoolean = methodUtilityType.GetMethod("InvokeMethodBoolean", BindingFlags.DeclaredOnly | BindingFlags.Static | BindingFlags.Public, null, twoInt64OneIntPtr, null);
+            var invokeMethodInt32 = methodUtilityType.GetMethod("InvokeMethodInt32", BindingFlags.DeclaredOnly | BindingFlags.Static | BindingFlags.Public, null, twoInt64OneIntPtr, null);
+            var invokeMethodSingle = methodUtilityType.GetMethod("InvokeMethodSingle", BindingFlags.DeclaredOnly | BindingFlags.Static | BindingFlags.Public, null, twoInt64OneIntPtr, null);
+            var invokeMethodDouble = methodUtilityType.GetMethod("InvokeMethodDouble", BindingFlags.DeclaredOnly | BindingFlags.Static | BindingFlags.Public, null, twoInt64OneIntPtr, null);
+            var invokeMethodString = methodUtilityType.GetMethod("InvokeMethodString", BindingFlags.DeclaredOnly | BindingFlags.Static | BindingFlags.Public, null, twoInt64OneIntPtr, null);
+            var invokeMethodClass  = methodUtilityType.GetMethod("InvokeMethodClass", BindingFlags.DeclaredOnly | BindingFlags.Static | BindingFlags.Public, null, twoInt64OneIntPtr, null);
 
-            var getFieldBooleanMethod = methodUtilityType.GetMethod("GetFieldBoolean", BindingFlags.DeclaredOnly | BindingFlags.Static | BindingFlags.Public, ((Binder)null), new Type[] { typeof(Int64), typeof(IntPtr) }, (ParameterModifier[])null);
-            var setFieldBooleanMethod = methodUtilityType.GetMethod("SetFieldBoolean", BindingFlags.DeclaredOnly | BindingFlags.Static | BindingFlags.Public, ((Binder)null), new Type[] { typeof(Int64), typeof(bool), typeof(IntPtr) }, (ParameterModifier[])null);
-            var getFieldSingleMethod = methodUtilityType.GetMethod("GetFieldSingle", BindingFlags.DeclaredOnly | BindingFlags.Static | BindingFlags.Public, ((Binder)null), new Type[] { typeof(Int64), typeof(IntPtr) }, (ParameterModifier[])null);
-            var setFieldSingleMethod = methodUtilityType.GetMethod("SetFieldSingle", BindingFlags.DeclaredOnly | BindingFlags.Static | BindingFlags.Public, ((Binder)null), new Type[] { typeof(Int64), typeof(Single), typeof(IntPtr) }, (ParameterModifier[])null);
-            var getFieldStructMethod = methodUtilityType.GetMethod("GetFieldStruct", BindingFlags.DeclaredOnly | BindingFlags.Static | BindingFlags.Public, ((Binder)null), new Type[] { typeof(Int64), typeof(Int32), typeof(IntPtr) }, (ParameterModifier[])null);
-            var setFieldStructMethod = methodUtilityType.GetMethod("SetFieldStruct", BindingFlags.DeclaredOnly | BindingFlags.Static | BindingFlags.Public, ((Binder)null), new Type[] { typeof(Int64), typeof(Single), typeof(Int32), typeof(IntPtr) }, (ParameterModifier[])null);
-            var getFieldInt64Method = methodUtilityType.GetMethod("GetFieldInt64", BindingFlags.DeclaredOnly | BindingFlags.Static | BindingFlags.Public, ((Binder)null), new Type[] { typeof(Int64), typeof(IntPtr) }, (ParameterModifier[])null);
-            var setFieldInt64Method = methodUtilityType.GetMethod("SetFieldInt64", BindingFlags.DeclaredOnly | BindingFlags.Static | BindingFlags.Public, ((Binder)null), new Type[] { typeof(Int64), typeof(Int64), typeof(IntPtr) }, (ParameterModifier[])null);
+            var getFieldBooleanMethod = methodUtilityType.GetMethod("GetFieldBoolean", BindingFlags.DeclaredOnly | BindingFlags.Static | BindingFlags.Public, null, new Type[] { typeof(Int64), typeof(IntPtr) }, null);
+            var setFieldBooleanMethod = methodUtilityType.GetMethod("SetFieldBoolean", BindingFlags.DeclaredOnly | BindingFlags.Static | BindingFlags.Public, null, new Type[] { typeof(Int64), typeof(bool), typeof(IntPtr) }, null);
+            var getFieldSingleMethod = methodUtilityType.GetMethod("GetFieldSingle", BindingFlags.DeclaredOnly | BindingFlags.Static | BindingFlags.Public, null, new Type[] { typeof(Int64), typeof(IntPtr) }, null);
+            var setFieldSingleMethod = methodUtilityType.GetMethod("SetFieldSingle", BindingFlags.DeclaredOnly | BindingFlags.Static | BindingFlags.Public, null, new Type[] { typeof(Int64), typeof(Single), typeof(IntPtr) }, null);
+            var getFieldStructMethod = methodUtilityType.GetMethod("GetFieldStruct", BindingFlags.DeclaredOnly | BindingFlags.Static | BindingFlags.Public, null, new Type[] { typeof(Int64), typeof(Int32), typeof(IntPtr) }, null);
+            var setFieldStructMethod = methodUtilityType.GetMethod("SetFieldStruct", BindingFlags.DeclaredOnly | BindingFlags.Static | BindingFlags.Public, null, new Type[] { typeof(Int64), typeof(Single), typeof(Int32), typeof(IntPtr) }, null);
+            var getFieldInt64Method = methodUtilityType.GetMethod("GetFieldInt64", BindingFlags.DeclaredOnly | BindingFlags.Static | BindingFlags.Public, null, new Type[] { typeof(Int64), typeof(IntPtr) }, null);
+            var setFieldInt64Method = methodUtilityType.GetMethod("SetFieldInt64", BindingFlags.DeclaredOnly | BindingFlags.Static | BindingFlags.Public, null, new Type[] { typeof(Int64), typeof(Int64), typeof(IntPtr) }, null);
 
             getUnityTypeDelegate = (GetUnityTypeDelegate)getUnityTypeMethod.CreateDelegate(typeof(GetUnityTypeDelegate));
             getSystemTypeHandleDelegate = (GetSystemTypeHandleDelegate)getSystemTypeHandleMethod.CreateDelegate(typeof(GetSystemTypeHandleDelegate));
