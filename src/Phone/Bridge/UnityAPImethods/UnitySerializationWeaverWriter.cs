@@ -106,8 +106,8 @@ namespace WinRTBridge
         public unsafe void WriteMatrix4x4(ref Matrix4x4 value)
         {
             // The matrix needs to be transposed before it is sent to native.
-            Matrix4x4 transpse = value.transpose;
-            _serializationWriter_Write((int)&transpse, sizeof(Matrix4x4));
+            Matrix4x4 transposed = value.transpose;
+            _serializationWriter_Write((int)&transposed, sizeof(Matrix4x4));
         }
 
         public unsafe void WriteColor32(Color32 value)
