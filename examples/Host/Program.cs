@@ -30,7 +30,7 @@ namespace Host
 
         static void Main()
         {
-            // 1. The function table.
+            // The function table.
             var table = (IntPtr*)Marshal.AllocHGlobal(19 * IntPtr.Size);
             new MethodTools().InitializeFunctionTable((int)table);
             var typeHandle = ((delegate* unmanaged[Cdecl]<IntPtr, Int64>)table[1])(new IntPtr(GCHandledObjects.ObjectToGCHandle(new Counter())));
@@ -44,7 +44,7 @@ namespace Host
             Console.WriteLine("InvokeMethodInt32 (Value + 2): " + sum);
             GC.KeepAlive(add);
 
-            // 2, 3. Pinned arrays.
+            // Pinned arrays.
             var arrays = new ObjectInstantiation();
             var ints = (ScriptingPinnedArray)GCHandledObjects.GCHandleToObject(arrays.CreateArray(GCHandledObjects.ObjectToGCHandle(typeof(int)), 4));
             ((int*)ints.Ptr)[2] = 7;
@@ -53,7 +53,7 @@ namespace Host
             strings.SetValue(1, "pinned?");
             Console.WriteLine("string[" + strings.Length + "]: Ptr " + strings.Ptr + ", element 1 " + strings.GetValue(1));
 
-            // 4. Type information.
+            // Type information.
             var names = stackalloc IntPtr[3];
             new TypeInformation().GetUnityType(GCHandledObjects.ObjectToGCHandle(typeof(UnityEngine.GUIStyle)), (int)&names[0], (int)&names[1], (int)&names[2]);
             Console.WriteLine("GetUnityType: assembly " + Marshal.PtrToStringAnsi(names[0]) + ", namespace " + Marshal.PtrToStringAnsi(names[1]) + ", name " + Marshal.PtrToStringAnsi(names[2]));
@@ -62,7 +62,7 @@ namespace Host
                 Marshal.FreeHGlobal(names[i]);
             }
 
-            // 5, 6. Serialized state: written into the player's stream, then read back from it.
+            // Serialized state: written into the player's stream, then read back from it.
             var bridge = new Bridge();
             var player = new NativePlayer();
             player.Objects[7] = new UnityEngine.Object { m_InstanceID = 7 };
@@ -91,11 +91,11 @@ namespace Host
             var style = (GUIStyle)reader.ReadGUIStyle();
             Console.WriteLine("ReadGUIStyle: the callback got the new style's m_Ptr " + player.StructPointers["GUIStyle"] + " (" + (style.m_Ptr.ToInt32() == player.StructPointers["GUIStyle"]) + ")");
 
-            // 7. Remapping a reference by its instance ID.
+            // Remapping a reference by its instance ID.
             var remapped = player.CreateRemapper(bridge).GetNewInstanceToReplaceOldInstance(new UnityEngine.Object { m_InstanceID = 7 });
             Console.WriteLine("Remapped instance 7 to the player's object: " + (remapped == player.Objects[7]));
 
-            // 8. The native pointer of an engine wrapper.
+            // The native pointer of an engine wrapper.
             var generator = new TextGenerator();
             bridge.SetIntPtr(GCHandledObjects.ObjectToGCHandle(generator), 0x1234);
             Console.WriteLine("TextGenerator m_Ptr set to " + generator.m_Ptr + ", got " + bridge.GetIntPtr(GCHandledObjects.ObjectToGCHandle(generator)));

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 
 namespace WinRTBridge
 {
-    // The start: the native player creates it to get the serialized state reader, writer and remapper,
+    // The native player creates it to get the serialized state reader, writer and remapper,
     // and to set and get the native pointer of engine wrappers. Pointers cross as Int32, objects as handles.
     public sealed class Bridge
     {
